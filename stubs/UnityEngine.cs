@@ -262,11 +262,11 @@ namespace UnityEngine
 			: throw new Exception ("Not on an Android device: " + className + "." + methodName);
 	}
 
-	public enum HideFlags { HideAndDontSave = 61 }
-	public enum FontStyle { Normal, Bold }
-	public enum TextureFormat { ARGB32 = 5 }
+	public enum HideFlags { HideAndDontSave }
+	public enum FontStyle { Normal }
+	public enum TextureFormat { ARGB32 }
 	public enum RenderTextureFormat { ARGB32 }
-	public enum RenderTextureReadWrite { sRGB = 2 }
+	public enum RenderTextureReadWrite { sRGB }
 
 	public class RequireComponent : Attribute
 	{
@@ -369,10 +369,9 @@ namespace UnityEngine
 		internal override bool keepWaiting => !isDone;
 	}
 
+	// Not decoded: an asset loaded from a bundle is an empty one of the asked type and name.
 	public class AssetBundle : Object
 	{
-		internal byte[] bytes;
-
 		public T LoadAsset<T> (string name) where T : Object, new() => new T { name = name };
 	}
 }
@@ -443,7 +442,6 @@ namespace UnityEngine.Networking
 		static readonly HttpClient client = new HttpClient ();
 		readonly string url;
 		long total, received;
-		internal byte[] data;
 		public bool isNetworkError, isHttpError;
 
 		internal UnityWebRequest (string url) => this.url = url;
@@ -475,14 +473,10 @@ namespace UnityEngine.Networking
 					stream = await response.Content.ReadAsStreamAsync ();
 				}
 				using (stream) {
-					var buffer = new MemoryStream ();
 					var chunk = new byte [8192];
 					int n;
-					while ((n = await stream.ReadAsync (chunk)) > 0) {
-						buffer.Write (chunk, 0, n);
+					while ((n = await stream.ReadAsync (chunk)) > 0)
 						received += n;
-					}
-					data = buffer.ToArray ();
 				}
 			} catch (Exception) {
 				isNetworkError = true;
@@ -499,6 +493,6 @@ namespace UnityEngine.Networking
 
 	public static class DownloadHandlerAssetBundle
 	{
-		public static AssetBundle GetContent (UnityWebRequest www) => new AssetBundle { bytes = www.data };
+		public static AssetBundle GetContent (UnityWebRequest www) => new AssetBundle ();
 	}
 }

@@ -171,9 +171,11 @@ public class JobTests
 	[Fact]
 	public void FailedFontFetchRecordsNothing ()
 	{
+		var console = Console.Out;
 		var output = new StringWriter ();
 		Console.SetOut (output);
 		Act ("Purchase.BuyFontDown Missing");
+		Console.SetOut (console);
 		Assert.Contains ("Error loading", output.ToString ());
 		Assert.Null (EditedText.font);
 		Assert.Equal (0, Global.GetInstance ().isFontDownload ("Missing"));
