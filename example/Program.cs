@@ -141,7 +141,7 @@ public static class Program
 		foreach (var (name, setter, parent, value) in new[] {
 			("postSlider", "SetPost", filter.customBaseSetting, 0f), ("tmpSlider", "SetTmp", filter.customBaseSetting, 0f),
 			("tintSlider", "SetTint", filter.customBaseSetting, 0f), ("contrastSlider", "SetContrast", filter.customBaseSetting, 1f),
-			("hsvSlider", "SetHsv", filter.customHsvSetting, 1f), ("satSlider", "SetSat", filter.customHsvSetting, 1f),
+			("hsvSlider", "SetHsv", filter.customHsvSetting, 0f), ("satSlider", "SetSat", filter.customHsvSetting, 1f),
 			("filterPowerSlider", "SetFilterPower", filter.filterMenu, 1f) }) {
 			var slider = Set (filter, Add (name, parent, typeof (Slider))).GetComponent<Slider> ();
 			Size (slider.gameObject, 900, 40);

@@ -40,17 +40,19 @@ public class DownloadFont : MonoBehaviour {
         { 
 			Debug.Log("Trying the bundle download");
 			isDownload = true;
-			StartCoroutine (progress (request));
+			Coroutine progressLoop = StartCoroutine (progress (request));
 
             //开始下载数据
             yield return request.SendWebRequest();
 
 
 			isDownload = false;
+			StopCoroutine (progressLoop);
 
             if (request.isNetworkError || request.isHttpError)
             {
                 Debug.Log("Error loading");
+				fontProgressLayer.SetActive (false);
             }
             else
             {

@@ -120,8 +120,7 @@ public class MenuFilter : MonoBehaviour
             int width = rt.width;
             int height = rt.height;
             Texture2D tex = new Texture2D(width, height, TextureFormat.ARGB32, false);
-            // ReadPixels copies from the active render target, so rt must be made active first. It
-            // is left active after the loop ends.
+            // ReadPixels copies from the active render target, so rt must be made active first.
             RenderTexture.active = rt;
             tex.ReadPixels(new Rect(0, 0, width, height), 0, 0);
             tex.Apply();
@@ -136,6 +135,12 @@ public class MenuFilter : MonoBehaviour
             // The row is shifted right by half its width so that the start of the row is in view.
             filterScrollContent.GetComponent<RectTransform>().localPosition = new Vector3(filterScrollContent.GetComponent<RectTransform>().sizeDelta.x / 2, filterScrollContent.GetComponent<RectTransform>().localPosition.y, filterScrollContent.GetComponent<RectTransform>().localPosition.z);
         }
+        // The previews hold their own copies, so the screen is made the target again and the
+        // temporaries and the material are freed; otherwise each scene load would leak them.
+        RenderTexture.active = null;
+        RenderTexture.ReleaseTemporary(rt);
+        RenderTexture.ReleaseTemporary(SourceRT);
+        Destroy(previewMat);
     }
 
     /// <summary>
@@ -347,7 +352,7 @@ public class MenuFilter : MonoBehaviour
         tmpSlider.value = 0f;
         tintSlider.value = 0f;
         contrastSlider.value = 1f;
-        hsvSlider.value = 1f;
+        hsvSlider.value = 0f;
         satSlider.value = 1f;
     }
 
@@ -366,16 +371,15 @@ public class MenuFilter : MonoBehaviour
     }
 
     /// <summary>
-    /// Only hue shift and saturation are reset. The 1f values here match the defaults used in
-    /// ResetBase.
+    /// Only hue shift and saturation are reset, to the neutral values also used in ResetBase.
     /// </summary>
     public void ResetHsv()
     {
         var colorGradingSettings = profile.colorGrading.settings;
-        colorGradingSettings.basic.hueShift = 1f;
+        colorGradingSettings.basic.hueShift = 0f;
         colorGradingSettings.basic.saturation = 1f;
         profile.colorGrading.settings = colorGradingSettings;
-        hsvSlider.value = 1f;
+        hsvSlider.value = 0f;
         satSlider.value = 1f;
     }
 }

@@ -25,7 +25,7 @@ namespace UnityEngine.PostProcessing
 		public ColorGradingModel () => Reset ();
 
 		// The defaults are the slider values that MenuFilter.ResetBase puts back.
-		public void Reset () => settings = new Settings { basic = new BasicSettings { hueShift = 1, saturation = 1, contrast = 1 } };
+		public void Reset () => settings = new Settings { basic = new BasicSettings { saturation = 1, contrast = 1 } };
 	}
 
 	public class UserLutModel

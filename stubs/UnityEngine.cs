@@ -18,10 +18,13 @@ namespace UnityEngine
 	public class Object
 	{
 		internal static List<GameObject> scene = new List<GameObject> ();
+		bool destroyed;
 
 		public virtual string name { get; set; }
 
-		public static implicit operator bool (Object o) => (object) o != null;
+		public static implicit operator bool (Object o) => (object) o != null && !o.destroyed;
+
+		public static void Destroy (Object obj) => obj.destroyed = true;
 
 		public override string ToString () => name + " (" + GetType ().FullName + ")";
 
@@ -103,11 +106,14 @@ namespace UnityEngine
 		internal static List<IEnumerator> routines = new List<IEnumerator> ();
 
 		// Runs the routine up to its first yield at once, as Unity does.
-		public void StartCoroutine (IEnumerator routine)
+		public Coroutine StartCoroutine (IEnumerator routine)
 		{
 			if (routine.MoveNext ())
 				routines.Add (routine);
+			return new Coroutine { routine = routine };
 		}
+
+		public void StopCoroutine (Coroutine routine) => routines.Remove (routine.routine);
 
 		// Stand-in only: the host runs frames until no routine is left.
 		public static void RunFrames ()
@@ -314,9 +320,17 @@ namespace UnityEngine
 	public class RenderTexture : Texture
 	{
 		public static RenderTexture active;
+		// Stand-in only: the temporaries not released yet.
+		public static readonly List<RenderTexture> temporaries = new List<RenderTexture> ();
 
-		public static RenderTexture GetTemporary (int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite readWrite) =>
-			new RenderTexture { width = width, height = height };
+		public static RenderTexture GetTemporary (int width, int height, int depth, RenderTextureFormat format, RenderTextureReadWrite readWrite)
+		{
+			var texture = new RenderTexture { width = width, height = height };
+			temporaries.Add (texture);
+			return texture;
+		}
+
+		public static void ReleaseTemporary (RenderTexture temp) => temporaries.Remove (temp);
 
 		public bool Create () => true;
 	}
@@ -351,6 +365,11 @@ namespace UnityEngine
 	public class YieldInstruction
 	{
 		internal virtual bool keepWaiting => false;
+	}
+
+	public class Coroutine : YieldInstruction
+	{
+		internal IEnumerator routine;
 	}
 
 	public class WaitForSeconds : YieldInstruction

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.PostProcessing;
@@ -274,6 +275,8 @@ public class JobTests
 		Assert.Equal (new Vector2 (225, 300), Find ("3").GetComponent<RectTransform> ().sizeDelta);
 		Assert.Equal (new Vector2 (675, 300), row.sizeDelta);
 		Assert.Equal (337.5f, row.localPosition.x);
+		Assert.Empty (RenderTexture.temporaries);
+		Assert.False ((Material) typeof (MenuFilter).GetField ("previewMat", BindingFlags.NonPublic | BindingFlags.Instance).GetValue (Filter));
 		Act ("slide filterPowerSlider 0.3", "click 2");
 		Assert.Equal ("Mono", Profile.userLut.settings.lut.name);
 		Assert.Equal (1, Profile.userLut.settings.contribution);
@@ -362,8 +365,8 @@ public class JobTests
 	{
 		Act ("slide postSlider 0.5", "slide hsvSlider 30", "slide satSlider 0.8", "MenuFilter.ResetHsv");
 		var basic = Profile.colorGrading.settings.basic;
-		Assert.Equal (new[] { 0.5f, 1, 1 }, new[] { basic.postExposure, basic.hueShift, basic.saturation });
-		Assert.Equal (1, Filter.hsvSlider.value);
+		Assert.Equal (new[] { 0.5f, 0, 1 }, new[] { basic.postExposure, basic.hueShift, basic.saturation });
+		Assert.Equal (0, Filter.hsvSlider.value);
 		Act ("MenuFilter.ResetBase");
 		Assert.Equal (0, Profile.colorGrading.settings.basic.postExposure);
 		Assert.Equal (0, Filter.postSlider.value);
