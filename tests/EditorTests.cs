@@ -13,12 +13,12 @@ using Xunit;
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
 // Each test builds the screen with example/'s scene, on a fresh Easy Save folder and a fresh Global.
-public class JobTests
+public class EditorTests
 {
 	static readonly string[] menuButtons = { "mainMenu", "mainMenu1", "fontMenu", "faceMenu", "outlineMenu", "underlayMenu", "glowMenu", "bevelMenu", "addTextBtn" };
 	readonly string fonts = Directory.CreateTempSubdirectory ().FullName;
 
-	public JobTests ()
+	public EditorTests ()
 	{
 		Application.persistentDataPath = Directory.CreateTempSubdirectory ().FullName;
 		Global.instance = null;
@@ -57,7 +57,7 @@ public class JobTests
 		}
 	}
 
-	// 1. Crop drag
+	// Crop drag
 	[Fact]
 	public void CropDragMovesThePhotoAndTheCopyFollows ()
 	{
@@ -87,7 +87,7 @@ public class JobTests
 		Assert.Equal (Vector2.zero, Position ("Photo"));
 	}
 
-	// 2. Text drag
+	// Text drag
 	[Fact]
 	public void TextFollowsThePointer ()
 	{
@@ -106,7 +106,7 @@ public class JobTests
 		Assert.Equal (Vector2.zero, Position ("Text"));
 	}
 
-	// 3. Rotated background
+	// Rotated background
 	[Fact]
 	public void RotatedNodeFillsItsParentOnceTurned ()
 	{
@@ -128,7 +128,7 @@ public class JobTests
 		Assert.Equal (Vector2.zero, node.GetComponent<RectTransform> ().anchorMax);
 	}
 
-	// 4. Localised label
+	// Localised label
 	[Theory]
 	[InlineData ("en-US", "Add text")]
 	[InlineData ("zh-CN", "添加文字")]
@@ -142,7 +142,7 @@ public class JobTests
 		Assert.Equal (text, Find ("Label").GetComponent<Text> ().text);
 	}
 
-	// 5. Purchase and level records
+	// Purchase and level records
 	[Fact]
 	public void PurchaseFlagsStartAtZeroAndLastIntoTheNextRun ()
 	{
@@ -157,7 +157,7 @@ public class JobTests
 		Assert.False (Global.GetInstance ().isShowAd ());
 	}
 
-	// 6. Font download
+	// Font download
 	[Fact]
 	public void FontIsDownloadedAppliedAndRecorded ()
 	{
@@ -182,7 +182,7 @@ public class JobTests
 		Assert.Equal (0, Global.GetInstance ().isFontDownload ("Missing"));
 	}
 
-	// 7. Locked or unlocked lists
+	// Locked or unlocked lists
 	[Fact]
 	public void ListsAreLockedUntilTheirPackIsBought ()
 	{
@@ -196,7 +196,7 @@ public class JobTests
 		AssertLists (true, "faceTexture", "outlineTexture");
 	}
 
-	// 8. Paid previews
+	// Paid previews
 	[Fact]
 	public void PaidPreviewsApplyAndShowTheBuyLayer ()
 	{
@@ -210,7 +210,7 @@ public class JobTests
 		Assert.True (BuyLayer ("texture").activeSelf);
 	}
 
-	// 9. Downloadable paid font
+	// Downloadable paid font
 	[Fact]
 	public void DownloadedFontIsAppliedFromItsBundleInTheNextRun ()
 	{
@@ -230,7 +230,7 @@ public class JobTests
 		Assert.Equal ("Roboto", EditedText.font.name);
 	}
 
-	// 10. Purchase result
+	// Purchase result
 	[Theory]
 	[InlineData ("font")]
 	[InlineData ("texture")]
@@ -265,7 +265,7 @@ public class JobTests
 		Assert.Equal (new[] { true, true, false }, new[] { "mainMenu", "mainMenu1", "fontMenu" }.Select (name => Find (name).GetComponent<Button> ().enabled));
 	}
 
-	// 11. Filter previews
+	// Filter previews
 	[Fact]
 	public void FilterPreviewsJoinTheRowAndSelectTheirLut ()
 	{
@@ -282,7 +282,7 @@ public class JobTests
 		Assert.Equal (1, Profile.userLut.settings.contribution);
 	}
 
-	// 12. Filter switch
+	// Filter switch
 	[Fact]
 	public void FilterToggleResetAndStrength ()
 	{
@@ -301,7 +301,7 @@ public class JobTests
 		Assert.Equal (1, Profile.userLut.settings.contribution);
 	}
 
-	// 13. Custom switch
+	// Custom switch
 	[Fact]
 	public void CustomToggleAndReset ()
 	{
@@ -315,7 +315,7 @@ public class JobTests
 		Assert.Equal (0, Profile.colorGrading.settings.basic.tint);
 	}
 
-	// 14. Menu tabs
+	// Menu tabs
 	[Fact]
 	public void MenuTabsShowTheirMenu ()
 	{
@@ -351,7 +351,7 @@ public class JobTests
 			slider => Assert.Equal (405, slider.GetComponent<RectTransform> ().sizeDelta.x));
 	}
 
-	// 15. Colour grading
+	// Colour grading
 	[Fact]
 	public void SlidersGradeTheColours ()
 	{
@@ -372,7 +372,7 @@ public class JobTests
 		Assert.Equal (0, Filter.postSlider.value);
 	}
 
-	// 16. Text style defaults
+	// Text style defaults
 	[Fact]
 	public void TextDefaultIsOneSharedInstance ()
 	{
