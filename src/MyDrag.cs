@@ -21,8 +21,6 @@ public class MyDrag : MonoBehaviour,IPointerDownHandler,IDragHandler,IPointerUpH
 
 	public void OnPointerDown(PointerEventData eventData)
 	{
-		Vector2 mousePos = eventData.position;
-		Vector2 targetPos = new Vector2();
 		offset = transform.position - Input.mousePosition;
 	}
 
