@@ -125,7 +125,7 @@ public class MenuFilter : MonoBehaviour
             tex.ReadPixels(new Rect(0, 0, width, height), 0, 0);
             tex.Apply();
 
-            filterpreview.GetComponent<Image>().sprite = Sprite.Create(tex, new Rect( 0.0f, 0.0f, (float)width, (float)height), new Vector2(0.5f, 0.5f));
+            filterpreview.GetComponent<Image>().sprite = Sprite.Create(tex, new Rect( 0.0f, 0.0f, width, height), new Vector2(0.5f, 0.5f));
             filterpreview.GetComponent<Image>().SetNativeSize();
 
             // Each pass sets the row width from one preview's width, scaled back to the 1920
