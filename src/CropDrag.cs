@@ -49,23 +49,23 @@ public class CropDrag : MonoBehaviour,IPointerDownHandler,IDragHandler,IPointerU
 
 		var cropWindow = cropRect.GetComponent<RectTransform> ().rect;
 		var img = imageCopy.GetComponent<RectTransform> ().rect;
-		float imageSca = imageCopy.GetComponent<RectTransform> ().localScale.x;
-		var vh = img.height * imageSca / 2 - cropWindow.height / 2;
+		float imageScale = imageCopy.GetComponent<RectTransform> ().localScale.x;
+		var halfExtraHeight = img.height * imageScale / 2 - cropWindow.height / 2;
 
-		imgMinHeight = -vh;
-		imgMaxHeight = vh;
-		var vs = img.width * imageSca / 2 - cropWindow.width / 2;
-		float imgMinWidth = -vs;
-		float imgMaxWidth = vs;
-
-
+		imgMinHeight = -halfExtraHeight;
+		imgMaxHeight = halfExtraHeight;
+		var halfExtraWidth = img.width * imageScale / 2 - cropWindow.width / 2;
+		float imgMinWidth = -halfExtraWidth;
+		float imgMaxWidth = halfExtraWidth;
 
 
-		Debug.Log ((int)cropWindow.width + "..." + (int)(img.width * imageSca));
-		Debug.Log ((int)cropWindow.width > (int)(img.width * imageSca));
 
-		if( (int)cropWindow.width > (int)(img.width * imageSca) ||
-			(int)cropWindow.height > (int)(img.height * imageSca)){
+
+		Debug.Log ((int)cropWindow.width + "..." + (int)(img.width * imageScale));
+		Debug.Log ((int)cropWindow.width > (int)(img.width * imageScale));
+
+		if( (int)cropWindow.width > (int)(img.width * imageScale) ||
+			(int)cropWindow.height > (int)(img.height * imageScale)){
 			return;
 		}
 
